@@ -1,0 +1,56 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class MainMenu : MonoBehaviour
+{
+    public Animator transitionAnim;
+    /// <summary>
+    /// Static, so it outlasts scene loads and is shared with no other class.
+    /// </summary>
+    public static bool creditsOpen = false;
+    public GameObject creditsMenu;
+
+    private void Update()
+    {
+        // Start Game with P
+        if(Input.GetKeyUp(KeyCode.P))
+        {
+            PlayGame();
+        }
+    }
+    public void PlayGame()
+    {
+        StartCoroutine(SceneTransition());
+    }
+
+    public void QuitGame()
+    {
+        Application.Quit();
+    }
+
+    public IEnumerator SceneTransition()    //Scene Transition
+    {
+        transitionAnim.SetTrigger("end");
+
+        yield return new WaitForSeconds(1.5f);
+        SceneManager.LoadScene("IntroAnimScene");
+        // Runs after LoadScene, undoing the pause set by the level-complete screen.
+        Time.timeScale = 1f;
+    }
+    public void ToggleCredits()
+    {
+        //Simple Logic to open and close credits menu
+        if(!creditsOpen)
+        {
+            creditsMenu.SetActive(true);
+            creditsOpen = true;
+        }
+        else
+        {
+            creditsMenu.SetActive(false);
+            creditsOpen = false;
+        }
+    }
+}
