@@ -25,7 +25,13 @@ public class GameEvents : MonoBehaviour    // Class that triggers proper GameEve
 
     public void Awake()
     {
-        // The last instance to wake wins; unlike GameManager, an older copy is not destroyed.
+        // The first instance is kept, as GameManager keeps its first; a copy from a reloaded scene
+        // destroys itself.
+        if (current != null && current != this)
+        {
+            Destroy(this.gameObject);
+            return;
+        }
         current = this;    // Singleton
         DontDestroyOnLoad(this.gameObject);
     }

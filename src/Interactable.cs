@@ -36,6 +36,8 @@ public class Interactable : MonoBehaviour
             //E to interact with proper method if not done so
             if (!interacted && Input.GetKeyUp(KeyCode.E))
             {
+                // used tells whether this call spent or healed; an earlier orb must not count.
+                rm.used = false;
                 if (this.tag.Equals("Earth"))
                 {
                     rm.gainEarth();

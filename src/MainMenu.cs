@@ -33,11 +33,11 @@ public class MainMenu : MonoBehaviour
     public IEnumerator SceneTransition()    //Scene Transition
     {
         transitionAnim.SetTrigger("end");
+        // Before the wait, which stalls while the pause menu or level-complete screen keeps time stopped.
+        Time.timeScale = 1f;
 
         yield return new WaitForSeconds(1.5f);
         SceneManager.LoadScene("IntroAnimScene");
-        // Runs after LoadScene, undoing the pause set by the level-complete screen.
-        Time.timeScale = 1f;
     }
     public void ToggleCredits()
     {

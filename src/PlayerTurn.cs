@@ -26,6 +26,8 @@ using UnityEngine;
  *
  * PlayerAttack() handles regular elemental attacks, with effectiveness, resistance and crit.
  *
+ * Heal() restores the player's healing stat of HP.
+ *
  * After each action the player's speed adds to playerExtraTurn, which may grant another turn.
  *
  * RunAway() handles the players decision to leave the battle, moving the player back to safer locations.
@@ -875,6 +877,30 @@ public class PlayerTurn:State {
         }
 
     }//End MixedAttack
+
+    /// <summary>
+    /// Heals by the player's healing stat, capped at max HP, then ends the action as the others do.
+    /// </summary>
+    public override IEnumerator Heal() {
+        battleSystem.UIChange(3);
+        battleSystem.player.Heal(battleSystem.player.healing);
+        battleSystem.playerHUD.setHP(battleSystem.player.currentHP, battleSystem.player);
+        battleSystem.dialogueText.text = "You regained " + battleSystem.player.healing + " HP!";
+        battleSystem.hasUsedAction = true;
+        yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
+        battleSystem.playerExtraTurn = battleSystem.playerExtraTurn + tempSpeed;
+        if ( battleSystem.playerExtraTurn >= 100 ) {
+            battleSystem.playerTurnCount++;
+            battleSystem.playerExtraTurn = (battleSystem.playerExtraTurn - (100 + (tempSpeed * battleSystem.playerTurnCount)));
+            battleSystem.dialogueText.text = "Your speed grants you another turn!";
+            yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
+            battleSystem.UIChange(0);
+            battleSystem.SetState(new PlayerTurn(battleSystem));
+        } else {
+            battleSystem.playerTurnCount = 0;
+            battleSystem.SetState(new EnemyTurn(battleSystem));
+        }
+    }
 
     public override IEnumerator RunAway() {
         // This bounding box on the player's stored position picks the return point: inside it the

@@ -16,7 +16,7 @@ public abstract class State
     public virtual IEnumerator Start() { yield break; }
     public virtual IEnumerator SetupBattle() { yield break; }
 
-    public virtual IEnumerator PlayerAttack(bool isEffective, bool isCrit, bool isResistant) { yield break; }
+    public virtual IEnumerator PlayerAttack(bool isEffective, bool isCrit, bool isResistant = false) { yield break; }
 
     public virtual IEnumerator ElementalAttack() { yield break; }
     public virtual IEnumerator Heal() { yield break; }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameUtils;
 using UnityEngine.SceneManagement;
 
 /// <summary>

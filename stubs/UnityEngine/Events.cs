@@ -1,0 +1,43 @@
+// Stand-in for Unity's engine: UnityEvent. Listeners added at run time are not serialized, so a copy
+// starts with none.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class UnityEvent
+    {
+        [NonSerialized] readonly List<UnityAction> calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => calls.Add(call);
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in calls.ToArray())
+            {
+                call();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        [NonSerialized] readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => calls.Add(call);
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in calls.ToArray())
+            {
+                call(arg0);
+            }
+        }
+    }
+}

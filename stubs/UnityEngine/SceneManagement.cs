@@ -1,0 +1,24 @@
+// Stand-in for Unity's engine: scene loading by name or build index, at the end of the frame.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        internal Scene(string name, int buildIndex)
+        {
+            this.name = name;
+            this.buildIndex = buildIndex;
+        }
+
+        public string name { get; }
+        public int buildIndex { get; }
+    }
+
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName) => Engine.RequestLoad(sceneName);
+
+        public static void LoadScene(int sceneBuildIndex) => Engine.RequestLoad(sceneBuildIndex);
+
+        public static Scene GetActiveScene() => Engine.activeScene;
+    }
+}
