@@ -30,10 +30,10 @@ public class ResourceManager : MonoBehaviour
         playerUnit = player.gameObject.GetComponent<PlayerData>().playerCopy;
         Debug.Log("ResourceManager gets player data");
         elementHUD.setHUD(playerUnit);
-        playerHealth.value = playerUnit.currentHP;
         playerHealth.maxValue = playerUnit.maxHP;
-        playerXP.value = playerUnit.currentXp;
+        playerHealth.value = playerUnit.currentHP;
         playerXP.maxValue = playerUnit.xpToNextLevel;
+        playerXP.value = playerUnit.currentXp;
         level.text = "LVL " + playerUnit.unitLevel;
         xpProgress.text = playerUnit.currentXp.ToString() + "/ " + playerUnit.xpToNextLevel.ToString();
         currentHealth.text = playerUnit.currentHP.ToString() + "/ " + playerUnit.maxHP.ToString();

@@ -112,7 +112,7 @@ namespace UnityEngine
                 }
                 else
                 {
-                    b.Tick();
+                    Guard(b.Tick);
                 }
             });
             foreach (Coroutine co in coroutines.ToArray())
