@@ -186,11 +186,19 @@ public class Game
 
     void Print(string line) => output.WriteLine(line);
 
+    // What the action printed; a line repeated at once is printed once with its count.
     string Capture(Action action)
     {
         output = new StringWriter();
         Engine.Output = output;
         Engine.Guard(action);
-        return output.ToString();
+        var printed = new StringWriter();
+        string[] lines = output.ToString().Split(Environment.NewLine);
+        for (int i = 0, count; i < lines.Length - 1; i += count)
+        {
+            for (count = 1; i + count < lines.Length - 1 && lines[i + count] == lines[i]; count++) { }
+            printed.WriteLine(count > 1 ? lines[i] + " (x" + count + ")" : lines[i]);
+        }
+        return printed.ToString();
     }
 }
