@@ -19,7 +19,9 @@ public class RuleTests : GameTest
         Assert.All(crits, d => Assert.InRange(d, 28, 48));
         Assert.Equal(25, battle.AppliedDamage(30, 16));
         Assert.Equal(19, battle.AppliedDamage(30, 81));
-        Assert.False(Enumerable.Range(0, 100).Any(i => battle.GenerateCrit(0) && battle.GenerateCrit(0) && battle.GenerateCrit(0)));
+        // 5% with no luck; certain once 5 + luck^(2/3) reaches 100.
+        Assert.InRange(Enumerable.Range(0, 2000).Count(i => battle.GenerateCrit(0)), 60, 140);
+        Assert.True(Enumerable.Range(0, 200).All(i => battle.GenerateCrit(1000)));
     }
 
     [Fact]

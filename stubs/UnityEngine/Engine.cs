@@ -158,8 +158,6 @@ namespace UnityEngine
             return go;
         }
 
-        internal static Scene ActiveScene => activeScene;
-
         internal static void RequestLoad(int index)
         {
             if (index < 0 || index >= scenes.Count)
@@ -188,7 +186,7 @@ namespace UnityEngine
                 DestroyNow(go);
             }
             Physics2D.Forget();
-            activeScene = new Scene(scenes[index].name, index);
+            activeScene = new Scene(scenes[index].name);
             int first = objects.Count;
             suspended++;
             try

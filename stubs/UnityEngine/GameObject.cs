@@ -12,8 +12,6 @@ namespace UnityEngine
         internal bool isPrefab;
         internal bool kept;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -53,8 +51,6 @@ namespace UnityEngine
         public bool CompareTag(string tag) => this.tag == tag;
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
-
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
@@ -98,8 +94,6 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-
-        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
     }
@@ -152,8 +146,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
-
-        public int childCount => children.Count;
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 

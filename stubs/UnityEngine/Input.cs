@@ -13,7 +13,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool GetKey(KeyCode key) => Engine.keys.Contains(key);
+        static bool GetKey(KeyCode key) => Engine.keys.Contains(key);
 
         public static bool GetKeyDown(KeyCode key) => Engine.keys.Contains(key) && !Engine.lastKeys.Contains(key);
 

@@ -113,7 +113,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time => Engine.time;
 
         public static float timeScale
         {

@@ -75,12 +75,12 @@ namespace UnityEngine.Playables
         public void Play()
         {
             playing = true;
-            startedAt = Time.time;
+            startedAt = Engine.time;
         }
 
         internal override void Tick()
         {
-            if (playing && Time.time - startedAt >= duration)
+            if (playing && Engine.time - startedAt >= duration)
             {
                 playing = false;
                 stopped?.Invoke(this);

@@ -14,16 +14,14 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
 
-        internal virtual Vector2 Center => transform.position;
+        internal Vector2 Center => transform.position;
         internal virtual Vector2 Size => Vector2.zero;
     }
 
     public sealed class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = new Vector2(1, 1);
-        public Vector2 offset { get; set; }
 
-        internal override Vector2 Center => (Vector2)transform.position + offset;
         internal override Vector2 Size => size;
     }
 

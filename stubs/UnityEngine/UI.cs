@@ -54,20 +54,18 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        float min;
         float max = 1f;
         float current;
 
         public RectTransform fillRect { get; set; }
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
-        public float minValue { get => min; set { min = value; Set(current); } }
         public float maxValue { get => max; set { max = value; Set(current); } }
         public float value { get => current; set => Set(value); }
 
         void Set(float input)
         {
-            float clamped = Math.Clamp(input, min, Math.Max(min, max));
+            float clamped = Math.Clamp(input, 0f, Math.Max(0f, max));
             if (clamped != current)
             {
                 current = clamped;
