@@ -1,6 +1,7 @@
 // The overworld. From the spawn beside the totem (8, -10.5): the orbs, spenders and the Heal object lie
 // east along y -10.5 six units apart, the gems and then the pickups west, the NPCs south, the ordinary
 // enemy far east and the boss far south in the ruins. Walking speed is 20 units a second.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -9,7 +10,29 @@ public partial class Scenes
 {
     void MainScene()
     {
-        // First, so that its Start restores the save before the others read the player.
+        // Starts run in creation order: the interactables first, so that what SceneSetup restores finds them
+        // set up, then SceneSetup, before the player, the HUD and the rest read the restored player.
+        // The totem's Interactable comes before TotemBehavior, whose Start disables it.
+        GameObject totemObject = Thing("Totem", "Totem", 8, -6, 3f);
+        var interactables = new List<Interactable> { totemObject.AddComponent<Interactable>() };
+        TotemBehavior totem = totemObject.AddComponent<TotemBehavior>();
+        totem.offset = new Vector3(0, 0, -10);
+        totem.greenGem = Hidden("greenGem", totem.transform);
+        totem.blueGem = Hidden("blueGem", totem.transform);
+        totem.redGem = Hidden("redGem", totem.transform);
+        totem.yellowGem = Hidden("yellowGem", totem.transform);
+        string[] tags = { "Earth", "Water", "Air", "Fire", "SpendEarth", "SpendWater", "SpendFire", "Heal" };
+        for (int i = 0; i < tags.Length; i++)
+        {
+            interactables.Add(Thing(tags[i], tags[i], 14 + 6 * i, -10.5f, 2f).AddComponent<Interactable>());
+        }
+        string[] gems = { "GreenGem", "BlueGem", "RedGem", "YellowGem" };
+        for (int i = 0; i < gems.Length; i++)
+        {
+            GameObject gem = Thing(gems[i], "Gem", 2 - 6 * i, -10.5f, 2f);
+            gem.AddComponent<SpriteRenderer>();
+            interactables.Add(gem.AddComponent<Interactable>());
+        }
         SceneSetup setup = Make("SceneSetup").AddComponent<SceneSetup>();
         Transform canvas = Ui("Canvas", null).transform;
         Text interactionText = Label("interactionText", canvas);
@@ -32,6 +55,7 @@ public partial class Scenes
         camera.horizontalBuffer = 16;
         camera.verticalBuffer = 9;
         player.playerCam = camera;
+        totem.playerCam = camera;
         CameraController minimap = Make("MinimapCamera").AddComponent<CameraController>();
         minimap.player = playerObject.transform;
         minimap.offset = new Vector3(0, 0, -10);
@@ -101,32 +125,12 @@ public partial class Scenes
         Press("Quit", levelComplete.transform, pause.QuitGame);
         levelComplete.SetActive(false);
 
-        // The totem's Interactable comes before TotemBehavior, whose Start disables it.
-        GameObject totemObject = Thing("Totem", "Totem", 8, -6, 3f);
-        Interactable totemInteractable = totemObject.AddComponent<Interactable>();
-        TotemBehavior totem = totemObject.AddComponent<TotemBehavior>();
-        totem.playerCam = camera;
-        totem.offset = new Vector3(0, 0, -10);
-        totem.greenGem = Hidden("greenGem", totem.transform);
-        totem.blueGem = Hidden("blueGem", totem.transform);
-        totem.redGem = Hidden("redGem", totem.transform);
-        totem.yellowGem = Hidden("yellowGem", totem.transform);
-
-        string[] tags = { "Earth", "Water", "Air", "Fire", "SpendEarth", "SpendWater", "SpendFire", "Heal" };
-        GameObject earthOrb = null;
-        for (int i = 0; i < tags.Length; i++)
+        foreach (Interactable interactable in interactables)
         {
-            GameObject thing = Thing(tags[i], tags[i], 14 + 6 * i, -10.5f, 2f);
-            earthOrb = earthOrb ?? thing;
-            Wire(thing.AddComponent<Interactable>(), resources, totem, interactionText, levelComplete);
-        }
-        Wire(totemInteractable, resources, totem, interactionText, levelComplete);
-        string[] gems = { "GreenGem", "BlueGem", "RedGem", "YellowGem" };
-        for (int i = 0; i < gems.Length; i++)
-        {
-            GameObject gem = Thing(gems[i], "Gem", 2 - 6 * i, -10.5f, 2f);
-            gem.AddComponent<SpriteRenderer>();
-            Wire(gem.AddComponent<Interactable>(), resources, totem, interactionText, levelComplete);
+            interactable.rm = resources;
+            interactable.totem = totem;
+            interactable.interactionText = interactionText;
+            interactable.levelCompleteUI = levelComplete;
         }
         for (int i = 0; i < 2; i++)
         {
@@ -150,7 +154,7 @@ public partial class Scenes
             sentences = new[] { "The earth orb to the east has gone quiet.", "Wake it for me." },
             sentencesTwo = new[] { "Have you woken the earth orb yet?" },
             sentencesThree = new[] { "The earth hums again. Thank you." },
-        }), quests, "Wake the Earth", "Press E at the earth orb east of the totem.", "Tell the Elder the orb is awake.", earthOrb);
+        }), quests, "Wake the Earth", "Press E at the earth orb east of the totem.", "Tell the Elder the orb is awake.", interactables[1].gameObject);
         Questgiver(Npc("Scout", "QuestNPC", 8, -32.5f, interactionText, new Dialogue
         {
             name = "Scout",
@@ -188,14 +192,6 @@ public partial class Scenes
         return hidden;
     }
 
-    static void Wire(Interactable interactable, ResourceManager resources, TotemBehavior totem, Text interactionText, GameObject levelComplete)
-    {
-        interactable.rm = resources;
-        interactable.totem = totem;
-        interactable.interactionText = interactionText;
-        interactable.levelCompleteUI = levelComplete;
-    }
-
     static GameObject Npc(string name, string tag, float x, float y, Text interactionText, Dialogue dialogue)
     {
         GameObject npc = Make(name, null, x, y);
@@ -225,7 +221,7 @@ public partial class Scenes
     {
         GameObject enemy = Make(asset.name, null, x, y);
         enemy.tag = "Enemy";
-        Box(enemy, 1.5f, true);
+        Box(enemy, 1f, true);
         enemy.AddComponent<EnemyData>().enemy = asset;
         EnemyController controller = enemy.AddComponent<EnemyController>();
         EnemyAI ai = enemy.AddComponent<EnemyAI>();
@@ -236,7 +232,7 @@ public partial class Scenes
         Make("homePos", enemy.transform);
         // Slow and short-sighted, so a player who walks straight at it touches it on the near side, and
         // comes back (3 units to the right of the contact) clear of it.
-        ai.speed = 3;
+        ai.speed = 2;
         ai.maxRange = 5;
     }
 }
