@@ -91,6 +91,7 @@ public class PauseMenu : MonoBehaviour
         GameEvents.current.StoreQuests();
         GameEvents.current.StoreInteractables();
         GameEvents.current.StorePlayerDataTrigger(player.GetComponent<PlayerData>().playerCopy);
+        GameEvents.current.StoreInventoryTrigger(player.GetComponent<InventoryData>().inventoryCopy);
         // The path has no separator between the folder and the file name, so the file is written
         // beside the StreamingAssets folder, not inside it.
         System.IO.File.WriteAllText(Application.streamingAssetsPath + "Defeated.json", "Empty");
@@ -98,6 +99,7 @@ public class PauseMenu : MonoBehaviour
         // Set after LoadScene is requested; the load completes on a later frame, so time is
         // running again by the time the new scene starts.
         Time.timeScale = 1f;
+        GameIsPaused = false;
     }
 
     public void QuitGame()

@@ -20,6 +20,8 @@ public class SceneTransitions : MonoBehaviour
     public IEnumerator SceneTransition()
     {
         transitionAnim.SetTrigger("end");
+        // Before the wait, which stalls while the pause menu's Menu keeps time stopped.
+        Time.timeScale = 1f;
         yield return new WaitForSeconds(2f);
         SceneManager.LoadScene("MainScene");
     }
