@@ -50,11 +50,11 @@ public class Game
         switch (command)
         {
             case "key":
-                Frame(Key(arg));
+                Frame(Keys(arg));
                 Frame();
                 break;
             case "hold":
-                KeyCode held = Key(parts[0]);
+                KeyCode[] held = Keys(parts[0]);
                 for (int i = Frames(parts[1]); i > 0; i--)
                 {
                     Frame(held);
@@ -62,7 +62,7 @@ public class Game
                 Frame();
                 break;
             case "click":
-                Frame(KeyCode.Mouse0);
+                Frame(new[] { KeyCode.Mouse0 });
                 Frame(null, () => Click(arg));
                 break;
             case "type":
@@ -87,14 +87,14 @@ public class Game
         Report();
     }
 
-    // A digit names the key above the letters (Alpha1), as typed.
-    static KeyCode Key(string name) => Enum.Parse<KeyCode>(name.Length == 1 && char.IsDigit(name[0]) ? "Alpha" + name : name, true);
+    // Keys held together are joined with +, e.g. W+D; a digit names the key above the letters (Alpha1).
+    static KeyCode[] Keys(string names) => names.Split('+').Select(n => Enum.Parse<KeyCode>(n.Length == 1 && char.IsDigit(n[0]) ? "Alpha" + n : n, true)).ToArray();
 
     static int Frames(string seconds) => (int)Math.Round(float.Parse(seconds, CultureInfo.InvariantCulture) / Engine.FrameTime);
 
-    void Frame(KeyCode? key = null, Action afterInput = null)
+    void Frame(KeyCode[] keys = null, Action afterInput = null)
     {
-        Engine.Step(key.HasValue ? new[] { key.Value } : null, afterInput);
+        Engine.Step(keys, afterInput);
         foreach (AudioSource source in Live<AudioSource>())
         {
             if (source.isPlaying && (!heard.TryGetValue(source, out AudioClip last) || last != source.clip))

@@ -122,6 +122,9 @@ public class BattleSystem : StateMachine
     public List<StatusEffect> enemyStatuses;
 
     public bool enemyCharging;
+    //Defence from before RELAXED, restored when it expires
+    public int playerDefence;
+    public int enemyDefence;
     public Vector3 dialogueBoxPos;
     public GameObject inventorySlots;
     private string inventoryJson;

@@ -38,10 +38,8 @@ internal class EnemyTurn : State
         // One crit roll per turn, shared by the move and a dizzy self-hit.
         isCrit = battleSystem.GenerateCrit(battleSystem.enemy.luck);
     
-        // Copies taken before statuses run: tempSpeed may be halved for this turn only, and
-        // tempdefence is what RELAXED restores on expiry.
+        // Copy taken before statuses run: tempSpeed may be halved for this turn only.
         int tempSpeed = battleSystem.enemy.speed;
-        int tempdefence = battleSystem.enemy.defence;
 
         // The two rolls are independent: rollValue picks the move, and mixedAttackChoice only
         // matters if a mixed attack is picked.
@@ -628,15 +626,14 @@ internal class EnemyTurn : State
                     if (battleSystem.enemyStatuses[i].GetTurnsLeft() < 1)
                     {
                         battleSystem.dialogueText.text = battleSystem.enemy.unitName + " Is no longer RELAXED";
-                        // tempdefence was captured at the start of this turn, after earlier
-                        // halvings, so what gets restored is the value already lowered on earlier
-                        // turns, not the original defence.
-                        battleSystem.enemy.defence = tempdefence;
+                        // The defence from before the status was applied, whatever the halvings since.
+                        battleSystem.enemy.defence = battleSystem.enemyDefence;
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
                         battleSystem.enemyStatuses.RemoveAt(i);
 
                         battleSystem.enemyStatusIconArray[2].gameObject.SetActive(false);
                         battleSystem.enemyNameText.color = new Color(1f, 1f, 1f);
+                        battleSystem.eRelaxedAlreadyActive = false;
 
 
                         Animator tempRelaxedAnimator = battleSystem.enemyEffectOverlayArray[2].gameObject.GetComponent<Animator>();
@@ -1059,6 +1056,7 @@ internal class EnemyTurn : State
                             }
                             else
                             {
+                                battleSystem.playerDefence = battleSystem.player.defence;
                                 battleSystem.playerStatuses.Add(new StatusEffect(StatusEffect.Effect.RELAXED, 5));
                                 battleSystem.playerStatusIconArray[2].gameObject.SetActive(true);
 

@@ -110,7 +110,7 @@ public class PlayerController : MonoBehaviour
     {
 
         // 0.7 if moving diagonally, 1 if not
-        if (true)
+        if (this.canMove)
         {
             if (horizontal != 0 && vertical != 0) // check for diagonal movement
             {
@@ -127,7 +127,10 @@ public class PlayerController : MonoBehaviour
 
         // A second check, not an else, so velocity is zeroed on every physics step while movement
         // is locked.
-
+        if (!this.canMove)
+        {
+            myRigidbody.velocity = Vector2.zero;
+        }
     }
 
     void OnTriggerEnter2D(Collider2D col)

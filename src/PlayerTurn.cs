@@ -56,8 +56,6 @@ public class PlayerTurn:State {
         // tempSpeed is refreshed on every PlayerTurn, so a SLOW halving lasts one turn. It is
         // halved again only while the status still has turns left.
         tempSpeed = battleSystem.player.speed;
-        // The unmodified defence is kept so that RELAXED can restore it when the status ends.
-        int tempDefence = battleSystem.player.defence;
 
         // The UI is switched away from the action menu while statuses resolve, so no action can be
         // picked mid-resolution.
@@ -186,6 +184,7 @@ public class PlayerTurn:State {
                         battleSystem.playerStatuses.RemoveAt(i);
                         battleSystem.playerStatusIconArray[4].gameObject.SetActive(false);
                         battleSystem.playerNameText.color = new Color(1, 1, 1);
+                        battleSystem.pSlowAlreadyActive = false;
 
 
                         battleSystem.playerEffectOverlayArray[4].gameObject.GetComponent<Animator>().SetTrigger("end");
@@ -250,9 +249,8 @@ public class PlayerTurn:State {
                 case StatusEffect.Effect.RELAXED:
                     if ( battleSystem.playerStatuses[i].GetTurnsLeft() < 1 ) {
                         battleSystem.dialogueText.text = " You are no longer RELAXED";
-                        // This restore must come before RemoveAt, while tempDefence still holds
-                        // this turn's starting value.
-                        battleSystem.player.defence = tempDefence;
+                        // The defence from before the status was applied, whatever the halvings since.
+                        battleSystem.player.defence = battleSystem.playerDefence;
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
                         battleSystem.playerStatuses.RemoveAt(i);
                         battleSystem.playerStatusIconArray[2].gameObject.SetActive(false);
@@ -266,8 +264,7 @@ public class PlayerTurn:State {
                         battleSystem.dialogueText.text = "You are RELAXED and vulnerable!";
                         // The halving is written into player.defence itself, not into a temporary
                         // copy. Repeated halvings stack until the expiry branch writes back
-                        // tempDefence. Because tempDefence was read at the start of this same
-                        // Start call, it already holds any halving applied in an earlier turn.
+                        // playerDefence.
                         battleSystem.player.defence = (battleSystem.player.defence / 2);
                         battleSystem.playerStatuses[i].DecreaseTurns();
 
@@ -823,6 +820,7 @@ public class PlayerTurn:State {
                         }
 
                     } else {
+                        battleSystem.enemyDefence = battleSystem.enemy.defence;
                         battleSystem.enemyStatuses.Add(new StatusEffect(StatusEffect.Effect.RELAXED, 2));
                         battleSystem.enemyStatusIconArray[2].gameObject.SetActive(true);
                         battleSystem.enemyNameText.color = new Color(1, 0, 0);
