@@ -3,12 +3,11 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         UpArrow, DownArrow, RightArrow, LeftArrow,
-        Space, Return, Escape,
-        Mouse0, Mouse1,
+        Escape,
+        Mouse0,
     }
 
     public static class Input
