@@ -231,6 +231,8 @@ public class SceneSetup : MonoBehaviour
                 if(storedCompletedQuests[i]) 
                 {
                     questNPCArray[i].GetComponent<Quest>().isComplete = true; 
+                    // A complete quest was handed out already, so a cleared one is not given again.
+                    questNPCArray[i].GetComponent<Quest>().interacted = true;
                 } else
                 {
                     questNPCArray[i].GetComponent<Quest>().isComplete = false; 

@@ -167,6 +167,11 @@ public class OverworldTests : GameTest
         Assert.Equal(1, quests.numQuests);
         Assert.Equal(new[] { "Meet the Villager", "Talk to the villager south of the totem.", "Complete!" }, new[] { 0, 1, 2 }.Select(i => Slot(1, i)));
         Assert.False(Any("questSlot2").activeSelf);
+
+        // After a battle the cleared quest stays out of the log and the active one stays in.
+        Play("key T", "hold D 3.8", "wait 3", "key Mouse0", "key K", "key Mouse0", "wait 3", "key T", "hold S 0.8");
+        Assert.Equal(1, Find<QuestManager>().numQuests);
+        Assert.Equal("Meet the Villager", Slot(1, 0));
     }
 
     [Fact]
