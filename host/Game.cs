@@ -20,6 +20,8 @@ public class Game
     public Game(string scene = null)
     {
         Engine.Reset();
+        // A built game ships its StreamingAssets folder; the saves go inside it.
+        Directory.CreateDirectory(Application.streamingAssetsPath);
         new Scenes(new Assets(Path.Combine(AppContext.BaseDirectory, "assets"))).Register();
         Started = Capture(() =>
         {

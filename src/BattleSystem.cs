@@ -165,12 +165,11 @@ public class BattleSystem : StateMachine
         playerStatuses = new List<StatusEffect>();
         enemyStatuses = new List<StatusEffect>();
 
-        // The paths are built by plain concatenation with streamingAssetsPath, so the file name is
-        // joined with no separator added. ReadAllText throws if any of the three files is absent,
-        // and the battle never reaches SetState.
-        playerDataJson = File.ReadAllText(Application.streamingAssetsPath + "playerData.json");
-        enemyDataJson = File.ReadAllText(Application.streamingAssetsPath + "enemyData.json");
-        inventoryJson = File.ReadAllText(Application.streamingAssetsPath + "Inventory.json");
+        // ReadAllText throws if any of the three files is absent, and the battle never reaches
+        // SetState.
+        playerDataJson = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "playerData.json"));
+        enemyDataJson = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "enemyData.json"));
+        inventoryJson = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Inventory.json"));
 
         fireBkg.gameObject.SetActive(false);
         airBkg.gameObject.SetActive(false);
@@ -573,10 +572,12 @@ public class BattleSystem : StateMachine
 
     /// <summary>
     /// Resets the picks and hides both slot images for every element, so a new pair can be chosen.
+    /// The execute button waits for that pair, as in UIChange(1).
     /// </summary>
     public void OnClearButton() {
         ResetMixingVars();
         mixingAttack = true;
+        DoMixedAttackButton.interactable = false;
         Earth1.gameObject.SetActive(false);
         Earth2.gameObject.SetActive(false);
         Air1.gameObject.SetActive(false);

@@ -387,9 +387,9 @@ internal class EnemyTurn : State
                     {
                         battleSystem.dialogueText.text = battleSystem.enemy.unitName + " is no longer BLIND.";
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        // Removing at index i shifts the next status into slot i, and the loop's
-                        // i++ then skips it for this turn.
-                        battleSystem.enemyStatuses.RemoveAt(i);
+                        // Removing at index i shifts the next status into slot i, so i steps back
+                        // for the loop's i++ to reach it this turn.
+                        battleSystem.enemyStatuses.RemoveAt(i--);
 
                         battleSystem.enemyStatusIconArray[0].gameObject.SetActive(false);
                         battleSystem.enemyNameText.color = new Color(1f, 1f, 1f);
@@ -422,7 +422,7 @@ internal class EnemyTurn : State
                     {
                         battleSystem.dialogueText.text = battleSystem.enemy.unitName + " is no longer BURNING.";
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        battleSystem.enemyStatuses.RemoveAt(i);
+                        battleSystem.enemyStatuses.RemoveAt(i--);
 
                         battleSystem.enemyStatusIconArray[1].gameObject.SetActive(false);
                         battleSystem.enemyNameText.color = new Color(1f, 1f, 1f);
@@ -475,7 +475,7 @@ internal class EnemyTurn : State
                     {
                         battleSystem.dialogueText.text = battleSystem.enemy.unitName + " Is no longer DIZZY.";
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        battleSystem.enemyStatuses.RemoveAt(i);
+                        battleSystem.enemyStatuses.RemoveAt(i--);
 
                         battleSystem.enemyStatusIconArray[5].gameObject.SetActive(false);
                         battleSystem.enemyNameText.color = new Color(1f, 1f, 1f);
@@ -540,7 +540,7 @@ internal class EnemyTurn : State
                         tempSpeed = battleSystem.enemy.speed;
 
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        battleSystem.enemyStatuses.RemoveAt(i);
+                        battleSystem.enemyStatuses.RemoveAt(i--);
 
                         battleSystem.enemyStatusIconArray[4].gameObject.SetActive(false);
                         battleSystem.enemyNameText.color = new Color(1f, 1f, 1f);
@@ -560,6 +560,7 @@ internal class EnemyTurn : State
                         tempSpeed /= 2;
 
                         battleSystem.enemyStatuses[i].DecreaseTurns();
+                        yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
                     }
                     break;
 
@@ -569,7 +570,7 @@ internal class EnemyTurn : State
                         battleSystem.dialogueText.text = battleSystem.enemy.unitName + " Is no longer caught in the STORM!";
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
 
-                        battleSystem.enemyStatuses.RemoveAt(i);
+                        battleSystem.enemyStatuses.RemoveAt(i--);
 
                         battleSystem.enemyStatusIconArray[3].gameObject.SetActive(false);
                         battleSystem.enemyNameText.color = new Color(1f, 1f, 1f);
@@ -629,7 +630,7 @@ internal class EnemyTurn : State
                         // The defence from before the status was applied, whatever the halvings since.
                         battleSystem.enemy.defence = battleSystem.enemyDefence;
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        battleSystem.enemyStatuses.RemoveAt(i);
+                        battleSystem.enemyStatuses.RemoveAt(i--);
 
                         battleSystem.enemyStatusIconArray[2].gameObject.SetActive(false);
                         battleSystem.enemyNameText.color = new Color(1f, 1f, 1f);
@@ -650,6 +651,7 @@ internal class EnemyTurn : State
                         // Example: 40 becomes 20, then 10. Integer division rounds down to 0.
                         battleSystem.enemy.defence = (battleSystem.enemy.defence / 2);
                         battleSystem.enemyStatuses[i].DecreaseTurns();
+                        yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
                     }
 
                     break;

@@ -65,14 +65,12 @@ public class GameManager : MonoBehaviour
     private void StoreEnemyData(Enemy enemy)
     {
         String newEnemy = JsonUtility.ToJson(enemy);
-        // No path separator is added, so the file name is appended directly to the streaming
-        // assets folder name.
-        File.WriteAllText(Application.streamingAssetsPath + "enemyData.json", newEnemy);
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "enemyData.json"), newEnemy);
     }
     private void StorePlayerData(Player player)
     {
         String enemy = JsonUtility.ToJson(player);
-        File.WriteAllText(Application.streamingAssetsPath + "playerData.json", enemy);
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "playerData.json"), enemy);
 
     }
 
@@ -88,7 +86,7 @@ public class GameManager : MonoBehaviour
         DefeatedEnemies.Add(defeatedEnemy);
         // JsonUtility cannot serialize a bare array, so the strings are wrapped by JsonHelper.
         string jsonArrayDefeatedEnemies = JsonHelper.ToJson(DefeatedEnemies.ToArray());
-        File.WriteAllText(Application.streamingAssetsPath + "Defeated.json", jsonArrayDefeatedEnemies);
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Defeated.json"), jsonArrayDefeatedEnemies);
     }
     private void PlayerLevelUp(Player player)
     {
@@ -118,7 +116,7 @@ public class GameManager : MonoBehaviour
         String json = JsonHelper.ToJson(InventoryList.ToArray());
         Debug.Log("Stored inventory: " + json);
 
-        File.WriteAllText(Application.streamingAssetsPath + "Inventory.json", json);
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Inventory.json"), json);
     }
 
     private void StoreInteractables()

@@ -13,6 +13,9 @@ public class Interactable : MonoBehaviour
     public GameObject levelCompleteUI;
     Animator anim;
     GameObject childOutline;    //Holds a reference to the outline spriteColor
+    bool stepped;      //A physics step has run this frame
+    bool eLate;        //E let go in a frame with no physics step
+    bool ePressed;     //E let go for this physics step
 
     void Start()
     {
@@ -29,12 +32,25 @@ public class Interactable : MonoBehaviour
             anim = null;
         }
     }
+    // Key events last one frame and physics steps do not follow frames, so a release is seen by
+    // the first step of its frame, or by the next step if its frame has none while time runs.
+    void FixedUpdate()
+    {
+        ePressed = eLate || (Input.GetKeyUp(KeyCode.E) && !stepped);
+        eLate = false;
+        stepped = true;
+    }
+    void Update()
+    {
+        eLate = eLate || (Input.GetKeyUp(KeyCode.E) && !stepped && Time.timeScale > 0f);
+        stepped = false;
+    }
     void OnTriggerStay2D(Collider2D col)
     {
         if (col.gameObject.tag.Equals("Player")) //Check to see if colliding w player
         {
             //E to interact with proper method if not done so
-            if (!interacted && Input.GetKeyUp(KeyCode.E))
+            if (!interacted && ePressed)
             {
                 // used tells whether this call spent or healed; an earlier orb must not count.
                 rm.used = false;
@@ -129,6 +145,10 @@ public class Interactable : MonoBehaviour
             {
                 interactionText.text = "Press E to interact.";
                 childOutline.SetActive(true);
+            }
+            else if (interacted)
+            {
+                interactionText.text = "";
             }
         }
         // Runs for any collider, not just the player, so the outline is hidden once interacted.

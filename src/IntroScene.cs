@@ -22,7 +22,7 @@ public class IntroScene : MonoBehaviour
         GameEvents.current.StorePlayerDataTrigger(newPlayer.GetComponent<PlayerData>().playerCopy);
         // Overwrites previous defeats with a non-JSON marker that readers must treat as no
         // enemies.
-        File.WriteAllText(Application.streamingAssetsPath + "Defeated.json", "Empty");
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Defeated.json"), "Empty");
         GameEvents.current.StoreInventoryTrigger(newPlayer.GetComponent<InventoryData>().inventoryCopy);
 
         //Scene Transition

@@ -4,9 +4,9 @@ using UnityEngine.SceneManagement;
 public class LevelComplete : MonoBehaviour
 {
     /// <summary>
-    /// Static, so the open state is shared by every LevelComplete and outlasts scene loads.
+    /// Per screen, so a screen loaded again starts with its credits closed.
     /// </summary>
-    public static bool creditsOpen = false;
+    public bool creditsOpen = false;
     public GameObject creditsMenu;
 
     //Simple Methods for Level Complete Screen

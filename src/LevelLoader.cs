@@ -10,7 +10,7 @@ public class LevelLoader : MonoBehaviour
 
     private void Update()
     {
-        // Any left click anywhere starts the battle transition, even while one is already running.
+        // Any left click anywhere starts the battle transition; LoadBattleScene then stops Update.
         if(Input.GetMouseButtonDown(0))
         {
             LoadBattleScene();
@@ -20,6 +20,8 @@ public class LevelLoader : MonoBehaviour
 
     public void LoadBattleScene()
     {
+        // One transition at a time: later clicks start no second one.
+        enabled = false;
         StartCoroutine(LoadLevel("BattleScene"));
     }
 

@@ -7,9 +7,9 @@ public class MainMenu : MonoBehaviour
 {
     public Animator transitionAnim;
     /// <summary>
-    /// Static, so it outlasts scene loads and is shared with no other class.
+    /// Per menu, so a menu loaded again starts with its credits closed.
     /// </summary>
-    public static bool creditsOpen = false;
+    public bool creditsOpen = false;
     public GameObject creditsMenu;
 
     private void Update()

@@ -10,7 +10,7 @@ public class PauseMenu : MonoBehaviour
 {
     public static bool GameIsPaused = false;
     public GameObject pauseMenuUI;
-    public static bool creditsOpen = false;
+    public bool creditsOpen = false;
     public GameObject creditsMenu;
     // Start is called before the first frame update
     void Start()
@@ -52,8 +52,9 @@ public class PauseMenu : MonoBehaviour
 
     public void LoadMenu()
     {
-        // Time.timeScale is not restored here, so a menu loaded while paused starts with time
-        // still stopped.
+        // The menu starts with time running and no pause left over.
+        Time.timeScale = 1f;
+        GameIsPaused = false;
         SceneManager.LoadScene("MainMenu");
     }
 
@@ -92,9 +93,7 @@ public class PauseMenu : MonoBehaviour
         GameEvents.current.StoreInteractables();
         GameEvents.current.StorePlayerDataTrigger(player.GetComponent<PlayerData>().playerCopy);
         GameEvents.current.StoreInventoryTrigger(player.GetComponent<InventoryData>().inventoryCopy);
-        // The path has no separator between the folder and the file name, so the file is written
-        // beside the StreamingAssets folder, not inside it.
-        System.IO.File.WriteAllText(Application.streamingAssetsPath + "Defeated.json", "Empty");
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.streamingAssetsPath, "Defeated.json"), "Empty");
         SceneManager.LoadScene("MainScene");
         // Set after LoadScene is requested; the load completes on a later frame, so time is
         // running again by the time the new scene starts.
@@ -109,16 +108,16 @@ public class PauseMenu : MonoBehaviour
 
     public void ToggleCredits()
     {
-        // Flips the shared static, so toggling from any instance affects the flag seen by all.
-        if (!PauseMenu.creditsOpen)
+        // Per menu, so a scene loaded again starts with its credits closed.
+        if (!creditsOpen)
         {
             creditsMenu.SetActive(true);
-            PauseMenu.creditsOpen = true;
+            creditsOpen = true;
         }
         else
         {
             creditsMenu.SetActive(false);
-            PauseMenu.creditsOpen = false;
+            creditsOpen = false;
         }
     }
 }

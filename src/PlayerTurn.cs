@@ -70,7 +70,8 @@ public class PlayerTurn:State {
                     if ( battleSystem.playerStatuses[i].GetTurnsLeft() < 1 ) {
                         battleSystem.dialogueText.text = "You are no longer BLIND.";
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        battleSystem.playerStatuses.RemoveAt(i);
+                        // The next status shifts into slot i, so i steps back for the loop to reach it.
+                        battleSystem.playerStatuses.RemoveAt(i--);
                         battleSystem.playerStatusIconArray[0].gameObject.SetActive(false);
                         battleSystem.playerNameText.color = new Color(1, 1, 1);
                         // Clearing this flag lets a later application add a new status instead of
@@ -104,7 +105,7 @@ public class PlayerTurn:State {
                 if ( battleSystem.playerStatuses[i].GetTurnsLeft() < 1 ) {
                         battleSystem.dialogueText.text = "You are no longer BURNING.";
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        battleSystem.playerStatuses.RemoveAt(i);
+                        battleSystem.playerStatuses.RemoveAt(i--);
                         battleSystem.playerStatusIconArray[1].gameObject.SetActive(false);
                         battleSystem.playerNameText.color = new Color(1, 1, 1);
                         battleSystem.pBurnAlreadyActive = false;
@@ -128,7 +129,7 @@ public class PlayerTurn:State {
                     if ( battleSystem.playerStatuses[i].GetTurnsLeft() < 1 ) {
                         battleSystem.dialogueText.text = "You are no longer DIZZY.";
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        battleSystem.playerStatuses.RemoveAt(i);
+                        battleSystem.playerStatuses.RemoveAt(i--);
                         battleSystem.playerStatusIconArray[5].gameObject.SetActive(false);
                         battleSystem.playerNameText.color = new Color(1, 1, 1);
                         battleSystem.pDizzyAlreadyActive = false;
@@ -181,7 +182,7 @@ public class PlayerTurn:State {
                         // normally.
                         tempSpeed = battleSystem.player.speed;
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        battleSystem.playerStatuses.RemoveAt(i);
+                        battleSystem.playerStatuses.RemoveAt(i--);
                         battleSystem.playerStatusIconArray[4].gameObject.SetActive(false);
                         battleSystem.playerNameText.color = new Color(1, 1, 1);
                         battleSystem.pSlowAlreadyActive = false;
@@ -206,7 +207,7 @@ public class PlayerTurn:State {
                     if ( battleSystem.playerStatuses[i].GetTurnsLeft() < 1 ) {
                         battleSystem.dialogueText.text = " You are no longer caught in the STORM!";
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        battleSystem.playerStatuses.RemoveAt(i);
+                        battleSystem.playerStatuses.RemoveAt(i--);
                         battleSystem.playerStatusIconArray[3].gameObject.SetActive(false);
                         battleSystem.playerNameText.color = new Color(1, 1, 1);
                         battleSystem.pStormAlreadyActive = false;
@@ -239,10 +240,10 @@ public class PlayerTurn:State {
                             yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
                         }
 
-                        // Here Lost is set without leaving the loop; the check after the switch
-                        // then performs the yield break.
+                        // Lost is set once, and the turn ends here.
                         if ( playerIsDead ) {
                             battleSystem.SetState(new Lost(battleSystem));
+                            yield break;
                         }
                     }
                     break;
@@ -252,7 +253,7 @@ public class PlayerTurn:State {
                         // The defence from before the status was applied, whatever the halvings since.
                         battleSystem.player.defence = battleSystem.playerDefence;
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
-                        battleSystem.playerStatuses.RemoveAt(i);
+                        battleSystem.playerStatuses.RemoveAt(i--);
                         battleSystem.playerStatusIconArray[2].gameObject.SetActive(false);
                         battleSystem.playerNameText.color = new Color(1, 1, 1);
                         battleSystem.pRelaxedAlreadyActive = false;
@@ -408,9 +409,7 @@ public class PlayerTurn:State {
 
                 battleSystem.playerTurnCount++;//1st time increase
                 Debug.Log("should give player Extra Turn");
-                // This subtraction scales by battleSystem.player.speed, while the meter was filled
-                // with tempSpeed, which SLOW may have halved.
-                battleSystem.playerExtraTurn = (battleSystem.playerExtraTurn - (100 + (battleSystem.player.speed * battleSystem.playerTurnCount)));
+                battleSystem.playerExtraTurn = (battleSystem.playerExtraTurn - (100 + (tempSpeed * battleSystem.playerTurnCount)));
                 battleSystem.dialogueText.text = "Your speed grants you another turn!";
                 yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
                 battleSystem.UIChange(0);
@@ -847,10 +846,9 @@ public class PlayerTurn:State {
         // isDead stays false if attackType is not 0 to 5, so an unknown type leads to the
         // extra-turn check with no damage dealt.
         if ( isDead ) {
-            // A killed enemy already had Won set inside its case; it is set again here.
+            // A killed enemy already had Won set inside its case, so the action ends here.
             battleSystem.enemy.isDefeated = true;
-            // Ends the battle with victory
-            battleSystem.SetState(new Won(battleSystem));
+            yield break;
         } else {
 
             if ( battleSystem.playerExtraTurn >= 100 ) {

@@ -64,12 +64,15 @@ public class Quest : MonoBehaviour
         questSlot = slot;
     }
     /// <summary>
-    /// Unlike the trigger path, this skips the four-quest check and relies on ReceiveQuest's own
-    /// guard. It also sets interacted even when no slot was free.
+    /// Like the trigger path, a full log takes no quest, and the quest stays to be handed out later.
     /// </summary>
     public void DisplayQuest()
     {
         qManager.OpenMenu();
+        if(qManager.numQuests >= 4)
+        {
+            return;
+        }
         qManager.ReceiveQuest(this);
         interacted = true;
         questIcon.SetActive(false);

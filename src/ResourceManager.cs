@@ -88,6 +88,7 @@ public class ResourceManager : MonoBehaviour
         {
             playerUnit.currentHP = playerUnit.maxHP;
             playerHealth.value = playerUnit.currentHP;
+            currentHealth.text = playerUnit.currentHP.ToString() + "/ " + playerUnit.maxHP.ToString();
         }
     }
 
@@ -102,6 +103,7 @@ public class ResourceManager : MonoBehaviour
                 playerUnit.currentHP = playerUnit.maxHP;
             }
             playerHealth.value = playerUnit.currentHP;
+            currentHealth.text = playerUnit.currentHP.ToString() + "/ " + playerUnit.maxHP.ToString();
             used = true;
             informationText.text = "You gained 10 HP!";
             StartCoroutine(FadeTextToZeroAlpha(1f, informationText));

@@ -45,9 +45,7 @@ public class SceneSetup : MonoBehaviour
 
     private void SetupEnemies()
     {
-        // The path is joined without a separator, so the file name is appended directly to the
-        // folder string.
-        defeatedEnemyJsonData = File.ReadAllText(Application.streamingAssetsPath + "Defeated.json");
+        defeatedEnemyJsonData = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Defeated.json"));
         Debug.Log("Read from defeated file: " + defeatedEnemyJsonData);
 
         List<Enemy> valuedEnemies = new List<Enemy>();
@@ -88,7 +86,7 @@ public class SceneSetup : MonoBehaviour
 
     private void SetupPlayer()
     {
-        playerJsonData = File.ReadAllText(Application.streamingAssetsPath + "playerData.json");
+        playerJsonData = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "playerData.json"));
         Debug.Log("Read player data from file: " + playerJsonData);
         playerObject = GameObject.FindGameObjectWithTag("Player");
 
@@ -101,7 +99,7 @@ public class SceneSetup : MonoBehaviour
         
         debugString = JsonUtility.ToJson(playerObject.GetComponent<PlayerData>().playerCopy);
 
-        inventoryJsonData = File.ReadAllText(Application.streamingAssetsPath + "Inventory.json");
+        inventoryJsonData = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Inventory.json"));
         string[] inventoryItems = JsonHelper.FromJson<string>(inventoryJsonData);
         Inventory newInventory = playerObject.GetComponent<InventoryData>().inventoryCopy;
         PlayerData playerData = playerObject.GetComponent<PlayerData>();

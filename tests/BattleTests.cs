@@ -26,9 +26,9 @@ public class BattleTests : GameTest
         var enemy = ScriptableObject.CreateInstance<Enemy>();
         JsonUtility.FromJsonOverwrite(Asset(enemyAsset), enemy);
         change?.Invoke(enemy);
-        File.WriteAllText(saves + "enemyData.json", JsonUtility.ToJson(enemy));
-        File.WriteAllText(saves + "playerData.json", Asset("Player.json"));
-        File.WriteAllText(saves + "Inventory.json", JsonHelper.ToJson(new string[0]));
+        File.WriteAllText(Path.Combine(saves, "enemyData.json"), JsonUtility.ToJson(enemy));
+        File.WriteAllText(Path.Combine(saves, "playerData.json"), Asset("Player.json"));
+        File.WriteAllText(Path.Combine(saves, "Inventory.json"), JsonHelper.ToJson(new string[0]));
         Start("BattleScene");
         return Find<BattleSystem>();
     }
@@ -73,8 +73,8 @@ public class BattleTests : GameTest
         var saved = ScriptableObject.CreateInstance<Player>();
         JsonUtility.FromJsonOverwrite(Saved("playerData.json"), saved);
         saved.currentHP = 70;
-        File.WriteAllText(saves + "playerData.json", JsonUtility.ToJson(saved));
-        File.WriteAllText(saves + "Inventory.json", JsonHelper.ToJson(new[] { Asset("HealthPotion.json") }));
+        File.WriteAllText(Path.Combine(saves, "playerData.json"), JsonUtility.ToJson(saved));
+        File.WriteAllText(Path.Combine(saves, "Inventory.json"), JsonHelper.ToJson(new[] { Asset("HealthPotion.json") }));
         string start = Play("wait 3");
         BattleSystem battle = Find<BattleSystem>();
         Assert.Equal(("Ann", 70), (battle.player.unitName, battle.player.currentHP));
@@ -89,7 +89,7 @@ public class BattleTests : GameTest
         Assert.Equal(("PlayerTurn", "What will you do?"), (StateOf(battle), battle.dialogueText.text));
 
         // The boss, as its encounter saves it: it acts first.
-        File.WriteAllText(saves + "enemyData.json", Asset("FireBoss.json"));
+        File.WriteAllText(Path.Combine(saves, "enemyData.json"), Asset("FireBoss.json"));
         Start("LevelLoader");
         start = Play("key Mouse0", "wait 1.5");
         battle = Find<BattleSystem>();
@@ -125,11 +125,12 @@ public class BattleTests : GameTest
             Until("What will you do?");
         }
 
-        Play("click MixAttackButton", "click MixEarth");
+        Play("click MixAttackButton", "click MixEarth", "click MixAir");
         Assert.True(battle.Earth1.gameObject.activeSelf);
         Play("click ClearButton");
         Assert.False(battle.Earth1.gameObject.activeSelf);
         Assert.True(battle.MixEarth.interactable);
+        Assert.Contains("no active button", Play("click DoMixedAttackButton"));
         var mixes = new[] { ("Earth", "Air", StatusEffect.Effect.DIZZY), ("Earth", "Fire", StatusEffect.Effect.BURN), ("Earth", "Water", StatusEffect.Effect.SLOW), ("Air", "Fire", StatusEffect.Effect.BLIND), ("Air", "Water", StatusEffect.Effect.STORM), ("Fire", "Water", StatusEffect.Effect.RELAXED) };
         foreach ((string first, string second, StatusEffect.Effect status) in mixes)
         {
@@ -198,8 +199,13 @@ public class BattleTests : GameTest
         Play("click MeleeButton");
         Until("took");
         Rolls(0.5, 0.9, 0.5);
-        Assert.Contains("Fire Boss is no longer BURNING.", Until("You are now Blinded!"));
-        Assert.Empty(battle.enemyStatuses);
+        // A status after an expiring one still acts that turn.
+        battle.enemyStatuses.Add(new StatusEffect(StatusEffect.Effect.SLOW, 1));
+        Until("Fire Boss is no longer BURNING.");
+        Play("key Mouse0", "wait 1");
+        Assert.Equal("Fire Boss is SLOWED and may attack less often!", battle.dialogueText.text);
+        Until("You are now Blinded!");
+        Assert.Equal(0, battle.enemyStatuses.Single().GetTurnsLeft());
         Assert.Equal(StatusEffect.Effect.BLIND, battle.playerStatuses.Single().GetEffect());
         Until("You are blind and unable to attack!");
         Rolls(0.5, 0.3);
@@ -390,14 +396,14 @@ public class BattleTests : GameTest
         Rolls(0.5, 0.3);
         Play("key Mouse0");
         Assert.Equal("EnemyTurn", StateOf(battle));
-        Assert.Contains("You are no longer BLIND.", Until("What will you do?"));
-        Assert.Empty(battle.playerStatuses);
-
+        // A status after an expiring one still acts that turn.
+        battle.playerStatuses.Add(new StatusEffect(StatusEffect.Effect.BURN, 1));
+        Until("You are no longer BLIND.");
         int hp = battle.player.currentHP;
-        TurnWith(battle, StatusEffect.Effect.BURN);
-        Assert.Contains("burn damage", battle.dialogueText.text);
+        Until("burn damage");
         Assert.Equal(hp - Took(battle), battle.player.currentHP);
         Until("What will you do?");
+        Assert.Equal(StatusEffect.Effect.BURN, battle.playerStatuses.Single().GetEffect());
 
         hp = battle.player.currentHP;
         Rolls(0.1);

@@ -11,7 +11,7 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
-    protected readonly string saves = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+    protected readonly string saves = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
     protected Game game;
 
     protected GameTest()
@@ -45,5 +45,5 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Named(string name) => Engine.Objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
 
-    protected string Saved(string file) => File.ReadAllText(saves + file);
+    protected string Saved(string file) => File.ReadAllText(Path.Combine(saves, file));
 }

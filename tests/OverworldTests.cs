@@ -75,6 +75,7 @@ public class OverworldTests : GameTest
         Stats.currentHP = 50;
         Play("hold D 0.9", "key E");
         Assert.Equal(60f, Bar("playerHealth"));
+        Assert.Equal("60/ 100", TextOf("currentHealth"));
         Assert.Equal("You gained 10 HP!", TextOf("informationText"));
         Assert.False(Any("Heal").activeSelf);
 

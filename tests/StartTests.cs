@@ -56,6 +56,7 @@ public class StartTests : GameTest
     {
         NewGame();
         Play("key Escape", "click Menu", "wait 0.1");
+        Assert.Equal(1f, Time.timeScale);
         Assert.Contains("scene: MainScene", Play("click Continue", "wait 2.1"));
     }
 
