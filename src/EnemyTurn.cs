@@ -436,21 +436,21 @@ internal class EnemyTurn : State
                     }
                     else
                     {
-                        int newDamage;
+                        int burnDamage;
 
                         if (battleSystem.enemy.elem == Enemy.ElementalType.EARTH)
                         {
                             // Burn uses half the player's damage. Passing true for an EARTH enemy
                             // changes how CalculateDamage treats that element.
-                            newDamage = battleSystem.CalculateDamage((battleSystem.player.damage/2), battleSystem.player.elemPower,true,false);
+                            burnDamage = battleSystem.CalculateDamage((battleSystem.player.damage/2), battleSystem.player.elemPower,true,false);
                         }
                         else
                         {
-                            newDamage =battleSystem.CalculateDamage((battleSystem.player.damage/2), battleSystem.player.elemPower, false, false);
+                            burnDamage =battleSystem.CalculateDamage((battleSystem.player.damage/2), battleSystem.player.elemPower, false, false);
                         }
 
-                        enemyIsDead = battleSystem.enemy.TakeDamage(newDamage);
-                        battleSystem.dialogueText.text = battleSystem.enemy.unitName + " Takes " + newDamage + " burn damage!";
+                        enemyIsDead = battleSystem.enemy.TakeDamage(burnDamage);
+                        battleSystem.dialogueText.text = battleSystem.enemy.unitName + " Takes " + burnDamage + " burn damage!";
                         battleSystem.enemyHUD.setHP(battleSystem.enemy.currentHP, battleSystem.enemy);
                         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
 

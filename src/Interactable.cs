@@ -15,7 +15,7 @@ public class Interactable : MonoBehaviour
     GameObject childOutline;    //Holds a reference to the outline spriteColor
     bool stepped;      //A physics step has run this frame
     bool eLate;        //E let go in a frame with no physics step
-    bool ePressed;     //E let go for this physics step
+    bool eReleased;     //E let go for this physics step
 
     void Start()
     {
@@ -36,7 +36,7 @@ public class Interactable : MonoBehaviour
     // the first step of its frame, or by the next step if its frame has none while time runs.
     void FixedUpdate()
     {
-        ePressed = eLate || (Input.GetKeyUp(KeyCode.E) && !stepped);
+        eReleased = eLate || (Input.GetKeyUp(KeyCode.E) && !stepped);
         eLate = false;
         stepped = true;
     }
@@ -50,7 +50,7 @@ public class Interactable : MonoBehaviour
         if (col.gameObject.tag.Equals("Player")) //Check to see if colliding w player
         {
             //E to interact with proper method if not done so
-            if (!interacted && ePressed)
+            if (!interacted && eReleased)
             {
                 // used tells whether this call spent or healed; an earlier orb must not count.
                 rm.used = false;

@@ -13,12 +13,12 @@ public class IntroScene : MonoBehaviour
 
     public Animator transitionAnim;
 
-    void PrepareGame(string args0)
+    void PrepareGame(string playerName)
     {
         //After inputting name, prepare all required data
         GameObject newPlayer = Instantiate(player, spawnLocation);
         // Both the asset and its runtime copy get the name.
-        setupPlayer(newPlayer.GetComponent<PlayerData>(), args0);
+        setupPlayer(newPlayer.GetComponent<PlayerData>(), playerName);
         GameEvents.current.StorePlayerDataTrigger(newPlayer.GetComponent<PlayerData>().playerCopy);
         // Overwrites previous defeats with a non-JSON marker that readers must treat as no
         // enemies.

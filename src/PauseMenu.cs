@@ -66,12 +66,12 @@ public class PauseMenu : MonoBehaviour
         GameObject[] earth = GameObject.FindGameObjectsWithTag("Earth");
         GameObject[] earthSpender = GameObject.FindGameObjectsWithTag("SpendEarth");
         GameObject[] air = GameObject.FindGameObjectsWithTag("Air");
-        GameObject[] airSpender = GameObject.FindGameObjectsWithTag("SpendWater");
+        GameObject[] waterSpender = GameObject.FindGameObjectsWithTag("SpendWater");
         GameObject[] water = GameObject.FindGameObjectsWithTag("Water");
-        GameObject[] waterSpender = GameObject.FindGameObjectsWithTag("SpendFire");
+        GameObject[] fireSpender = GameObject.FindGameObjectsWithTag("SpendFire");
         GameObject[] gems = GameObject.FindGameObjectsWithTag("Gem");
         // Only these tags are cleared; an Interactable on any other tag keeps its interacted flag.
-        foreach (GameObject interactable in earth.Concat(earthSpender).Concat(air).Concat(airSpender).Concat(water).Concat(waterSpender).Concat(gems).ToArray())
+        foreach (GameObject interactable in earth.Concat(earthSpender).Concat(air).Concat(waterSpender).Concat(water).Concat(fireSpender).Concat(gems).ToArray())
         {
             interactable.GetComponent<Interactable>().interacted = false;
         }
@@ -83,10 +83,10 @@ public class PauseMenu : MonoBehaviour
         // rather than the current run's.
         player.GetComponent<PlayerData>().resetPlayer();
         player.GetComponent<InventoryData>().ResetInventory();
-        foreach (GameObject Quest in QuestNPCS)
+        foreach (GameObject questNPC in QuestNPCS)
         {
-            Quest.GetComponent<Quest>().ResetQuest();
-            Quest.GetComponent<DialogueTrigger>().dialogue.interacted = false;
+            questNPC.GetComponent<Quest>().ResetQuest();
+            questNPC.GetComponent<DialogueTrigger>().dialogue.interacted = false;
         }
         GameEvents.current.StorePickups();
         GameEvents.current.StoreQuests();

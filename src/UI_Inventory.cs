@@ -84,20 +84,20 @@ public class UI_Inventory : MonoBehaviour
 
 
 
-        foreach (Item i in inventory.GetItemList())
+        foreach (Item item in inventory.GetItemList())
         {
-            Debug.Log(i.itemName + " Should now appear");
+            Debug.Log(item.itemName + " Should now appear");
             RectTransform itemSlotRectTransform = Instantiate(itemSlotTemplate, itemSlotContainer).GetComponent<RectTransform>();
             // The lambda captures this loop's item, so each button uses its own item.
             itemSlotRectTransform.GetComponent<Button>().onClick.AddListener(() =>
             {
-                i.UseItem(playerData, inventory, this);
+                item.UseItem(playerData, inventory, this);
             });
             itemSlotRectTransform.gameObject.SetActive(true);
             // Columns are five cells wide. With 25f, the slot at x=1, y=2 goes to (125, -70).
             itemSlotRectTransform.anchoredPosition = new Vector2(x*itemSlotCellSize*5, -1 * y * itemSlotCellSize-20);
             itemNameTrans = itemSlotRectTransform.Find("ItemName");
-            itemNameTrans.gameObject.GetComponent<Text>().text = i.itemName;
+            itemNameTrans.gameObject.GetComponent<Text>().text = item.itemName;
 
 
 
