@@ -64,13 +64,13 @@ public class GameManager : MonoBehaviour
 // Methods to store game data
     private void StoreEnemyData(Enemy enemy)
     {
-        String newEnemy = JsonUtility.ToJson(enemy);
-        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "enemyData.json"), newEnemy);
+        String enemyJson = JsonUtility.ToJson(enemy);
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "enemyData.json"), enemyJson);
     }
     private void StorePlayerData(Player player)
     {
-        String enemy = JsonUtility.ToJson(player);
-        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "playerData.json"), enemy);
+        String playerJson = JsonUtility.ToJson(player);
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "playerData.json"), playerJson);
 
     }
 
@@ -124,27 +124,19 @@ public class GameManager : MonoBehaviour
         Debug.Log("Storing Interactables");
         // The order of the tag lists fixes each object's index in interactedObjects, so loading
         // must rebuild the same order.
-        GameObject[] earth = GameObject.FindGameObjectsWithTag("Earth")
-                .ToArray();
-        GameObject[] spendEarth = GameObject.FindGameObjectsWithTag("SpendEarth")
-                .ToArray();
-        GameObject[] air = GameObject.FindGameObjectsWithTag("Air")
-                .ToArray();
-        GameObject[] spendWater = GameObject.FindGameObjectsWithTag("SpendWater")
-                .ToArray();
-        GameObject[] water = GameObject.FindGameObjectsWithTag("Water")
-                .ToArray();
-        GameObject[] spendFire = GameObject.FindGameObjectsWithTag("SpendFire")
-                .ToArray();
-        GameObject[] fire = GameObject.FindGameObjectsWithTag("Fire")
-                .ToArray();
-        GameObject[] gems = GameObject.FindGameObjectsWithTag("Gem")
-                .ToArray();
+        GameObject[] earth = GameObject.FindGameObjectsWithTag("Earth");
+        GameObject[] spendEarth = GameObject.FindGameObjectsWithTag("SpendEarth");
+        GameObject[] air = GameObject.FindGameObjectsWithTag("Air");
+        GameObject[] spendWater = GameObject.FindGameObjectsWithTag("SpendWater");
+        GameObject[] water = GameObject.FindGameObjectsWithTag("Water");
+        GameObject[] spendFire = GameObject.FindGameObjectsWithTag("SpendFire");
+        GameObject[] fire = GameObject.FindGameObjectsWithTag("Fire");
+        GameObject[] gems = GameObject.FindGameObjectsWithTag("Gem");
 
         //Concatenate all tags together into single interactables array
-        interactables = earth.Concat(spendEarth).ToArray().Concat(air).ToArray()
-                .Concat(spendWater).ToArray().Concat(water).ToArray()
-                .Concat(spendFire).ToArray().Concat(fire).ToArray().Concat(gems).ToArray();
+        interactables = earth.Concat(spendEarth).Concat(air)
+                .Concat(spendWater).Concat(water)
+                .Concat(spendFire).Concat(fire).Concat(gems).ToArray();
         // FindGameObjectsWithTag skips inactive objects, so the array length shrinks when any
         // tagged object is disabled.
         interactedObjects = new bool[interactables.Length];
@@ -227,14 +219,14 @@ public class GameManager : MonoBehaviour
         healthSlider.GetComponent<Slider>().value = playerGameObject.GetComponent<PlayerData>().playerCopy.currentHP;
         if(SceneManager.GetActiveScene().name.CompareTo("MainScene") == 0)
         {
-            GameObject currencyText = GameObject.FindGameObjectWithTag("ResourceManager");
-            currencyText.GetComponent<ResourceManager>().currentHealth.text = playerGameObject.GetComponent<PlayerData>().playerCopy.currentHP.ToString()
+            GameObject resourceManager = GameObject.FindGameObjectWithTag("ResourceManager");
+            resourceManager.GetComponent<ResourceManager>().currentHealth.text = playerGameObject.GetComponent<PlayerData>().playerCopy.currentHP.ToString()
                                                              + "/ " + playerGameObject.GetComponent<PlayerData>().playerCopy.maxHP.ToString();
         }
         else if(SceneManager.GetActiveScene().name.CompareTo("BattleScene") == 0)
         {
-            GameObject hpText = GameObject.FindGameObjectWithTag("PlayerHUD");
-            hpText.GetComponent<BattleHUD>().healthText.text = playerGameObject.GetComponent<PlayerData>().playerCopy.currentHP.ToString()
+            GameObject playerHUD = GameObject.FindGameObjectWithTag("PlayerHUD");
+            playerHUD.GetComponent<BattleHUD>().healthText.text = playerGameObject.GetComponent<PlayerData>().playerCopy.currentHP.ToString()
                                                              + "/ " + playerGameObject.GetComponent<PlayerData>().playerCopy.maxHP.ToString();
         }
         else

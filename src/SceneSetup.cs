@@ -48,7 +48,7 @@ public class SceneSetup : MonoBehaviour
         defeatedEnemyJsonData = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Defeated.json"));
         Debug.Log("Read from defeated file: " + defeatedEnemyJsonData);
 
-        List<Enemy> valuedEnemies = new List<Enemy>();
+        List<Enemy> defeatedEnemies = new List<Enemy>();
         // The literal "Empty" marks a file with no defeated enemies. Anything else must be a
         // JsonHelper string array.
         if(!defeatedEnemyJsonData.Equals("Empty"))
@@ -61,12 +61,12 @@ public class SceneSetup : MonoBehaviour
                 Debug.Log("Defeated Enemy Json string: " + enemyToLoad);
                 currentEnemy = ScriptableObject.CreateInstance<Enemy>();
                 JsonUtility.FromJsonOverwrite(enemyToLoad, currentEnemy);
-                valuedEnemies.Add(currentEnemy);
+                defeatedEnemies.Add(currentEnemy);
             }
 
             EnemyObjects = GameObject.FindGameObjectsWithTag("Enemy");
 
-            foreach(Enemy loadedEnemy in valuedEnemies)
+            foreach(Enemy loadedEnemy in defeatedEnemies)
             {
                 foreach(GameObject currentEnemyObject in EnemyObjects)
                 {
@@ -101,7 +101,7 @@ public class SceneSetup : MonoBehaviour
 
         inventoryJsonData = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Inventory.json"));
         string[] inventoryItems = JsonHelper.FromJson<string>(inventoryJsonData);
-        Inventory newInventory = playerObject.GetComponent<InventoryData>().inventoryCopy;
+        Inventory inventory = playerObject.GetComponent<InventoryData>().inventoryCopy;
         PlayerData playerData = playerObject.GetComponent<PlayerData>();
         
         // Items are added to the existing inventoryCopy, so loading into an already filled
@@ -110,10 +110,10 @@ public class SceneSetup : MonoBehaviour
         {
             Item currentItem = ScriptableObject.CreateInstance<Item>();
             JsonUtility.FromJsonOverwrite(item, currentItem);
-            newInventory.AddItem(currentItem);
+            inventory.AddItem(currentItem);
         }
         uI_Inventory.playerData = playerData;
-        uI_Inventory.SetInventory(newInventory);
+        uI_Inventory.SetInventory(inventory);
         Debug.Log("Data of player copy is: " + debugString);
     }
 
@@ -134,21 +134,21 @@ public class SceneSetup : MonoBehaviour
             return;
         }
         GameObject[] earthOrbs = GameObject.FindGameObjectsWithTag("Earth");
-        GameObject[] spendEarth1 = GameObject.FindGameObjectsWithTag("SpendEarth");
+        GameObject[] earthSpenders = GameObject.FindGameObjectsWithTag("SpendEarth");
         GameObject[] airOrbs = GameObject.FindGameObjectsWithTag("Air");
-        GameObject[] spendWater1 = GameObject.FindGameObjectsWithTag("SpendWater");
+        GameObject[] waterSpenders = GameObject.FindGameObjectsWithTag("SpendWater");
         GameObject[] waterOrbs = GameObject.FindGameObjectsWithTag("Water");
-        GameObject[] spendFire1 = GameObject.FindGameObjectsWithTag("SpendFire");
+        GameObject[] fireSpenders = GameObject.FindGameObjectsWithTag("SpendFire");
         GameObject[] fireOrbs = GameObject.FindGameObjectsWithTag("Fire");
         GameObject[] Gems = GameObject.FindGameObjectsWithTag("Gem");
         // The concatenation order defines each bool's index, so it must match the order used when
         // the flags were saved. FindGameObjectsWithTag order is also assumed stable.
-        currentInteractables = earthOrbs.Concat(spendEarth1).ToArray().
-            Concat(airOrbs).ToArray().
-            Concat(spendWater1).ToArray().
-            Concat(waterOrbs).ToArray().
-            Concat(spendFire1).ToArray().
-            Concat(fireOrbs).ToArray().
+        currentInteractables = earthOrbs.Concat(earthSpenders).
+            Concat(airOrbs).
+            Concat(waterSpenders).
+            Concat(waterOrbs).
+            Concat(fireSpenders).
+            Concat(fireOrbs).
             Concat(Gems).ToArray();
         Debug.LogWarning("CurrentInteractables and stored interactables: " + storedInteractions.Length + " " + currentInteractables.Length);
         // A count mismatch means the indices no longer line up, so nothing is restored rather than
