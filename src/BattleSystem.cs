@@ -222,12 +222,12 @@ public class BattleSystem : StateMachine
 
         // The inventory file holds an array of per-item JSON strings. One item prefab is created,
         // and each string is written into that same Item object before AddItem.
-        string[] itemJsonIndices = JsonHelper.FromJson<string>(inventoryJson);
-            GameObject temp1 = Instantiate(itemPrefab);
-            ItemData itemData = temp1.GetComponent<ItemData>();
+        string[] itemJsons = JsonHelper.FromJson<string>(inventoryJson);
+            GameObject itemObject = Instantiate(itemPrefab);
+            ItemData itemData = itemObject.GetComponent<ItemData>();
             Item item = itemData.item;
-        foreach (string i in itemJsonIndices){
-            JsonUtility.FromJsonOverwrite(i, item);
+        foreach (string itemJson in itemJsons){
+            JsonUtility.FromJsonOverwrite(itemJson, item);
             inventory.AddItem(item);
         }
 
@@ -482,8 +482,6 @@ public class BattleSystem : StateMachine
         {
             StartCoroutine(state.PlayerAttack(false, GenerateCrit(player.luck)));
         }
-
-        hasUsedAction = true;
 
         hasUsedAction = true;
         UIChange(3);
@@ -1155,16 +1153,16 @@ public class BattleSystem : StateMachine
     /// below, so nothing here clamps it.
     /// </summary>
     public int AppliedDamage(int calcDamage, int defence) { //Calculates damage from the calculated damage and defence passed in
-        int damageAgainst = 10;
+        int reductionPercent = 10;
         Debug.Log("Recieved calcDamage: " + calcDamage + " And Defence: " + defence);
-        damageAgainst += (int)Mathf.Pow(defence, 0.75f);
-        float percentOfReduced = damageAgainst/100.0f;
-        Debug.Log("Percent reduced: " + percentOfReduced);
+        reductionPercent += (int)Mathf.Pow(defence, 0.75f);
+        float reductionFraction = reductionPercent/100.0f;
+        Debug.Log("Percent reduced: " + reductionFraction);
 
-        float damageAfterOffset = calcDamage - (calcDamage*percentOfReduced);
-        Debug.Log("applied Damage before ceiling: " + damageAfterOffset);
+        float reducedDamage = calcDamage - (calcDamage*reductionFraction);
+        Debug.Log("applied Damage before ceiling: " + reducedDamage);
         // Ceil rather than round, so any positive remainder still deals at least one point.
-        return (int)Mathf.Ceil(damageAfterOffset);
+        return (int)Mathf.Ceil(reducedDamage);
     }
 
     //Useful functions 

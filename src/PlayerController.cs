@@ -152,7 +152,7 @@ public class PlayerController : MonoBehaviour
             canMove = false;
 
             // the player should not be moving when on a flat surface. This is is only recorded via trigger entry.
-            body.velocity = new Vector2(0, 0);
+            body.velocity = Vector2.zero;
             Debug.Log("hey coroutine do ur thing bitch");
             // save states
             GameEvents.current.StoreInteractables();

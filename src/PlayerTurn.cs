@@ -303,11 +303,11 @@ public class PlayerTurn:State {
 
         // A punch starts from a third of the player's damage, with zero elemental power. For
         // example, damage 31 gives 10.
-        int calcDamage = battleSystem.player.damage / 3;
+        int punchDamage = battleSystem.player.damage / 3;
 
-        calcDamage = battleSystem.CalculateDamage(calcDamage, 0, isCrit);
+        punchDamage = battleSystem.CalculateDamage(punchDamage, 0, isCrit);
         // Defence is applied after the crit multiplier, so a crit is reduced by the same defence.
-        int ActualAppliedDamage = battleSystem.AppliedDamage(calcDamage, battleSystem.enemy.defence);
+        int ActualAppliedDamage = battleSystem.AppliedDamage(punchDamage, battleSystem.enemy.defence);
         // Damage the enemy
         bool isDead = battleSystem.enemy.TakeDamage(ActualAppliedDamage);
 
@@ -379,11 +379,9 @@ public class PlayerTurn:State {
         // This is an extra click wait after any crit, effective or resistant messages.
         yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
 
-        int baseDamage = battleSystem.player.damage;
-
         // The resistance halving comes after the effectiveness and crit multipliers and before
         // defence.
-        calcDamage = battleSystem.CalculateDamage(baseDamage, battleSystem.player.elemPower, isEffective, isCrit);
+        calcDamage = battleSystem.CalculateDamage(battleSystem.player.damage, battleSystem.player.elemPower, isEffective, isCrit);
 
         // Integer halving; for example, 25 becomes 12.
         if ( isResistant ) { calcDamage = (calcDamage / 2); }
@@ -491,7 +489,7 @@ public class PlayerTurn:State {
 
                 // The first half is reported as Air and the second as Earth, matching the order of
                 // this case.
-                battleSystem.dialogueText.text = "The " + battleSystem.enemy.unitName + " took " + firstMixDamage + " Air Damage and " + secondMixDamage + " Earth damage"; ;
+                battleSystem.dialogueText.text = "The " + battleSystem.enemy.unitName + " took " + firstMixDamage + " Air Damage and " + secondMixDamage + " Earth damage";
                 battleSystem.enemyHUD.setHP(battleSystem.enemy.currentHP, battleSystem.enemy);
                 yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
 
@@ -554,7 +552,7 @@ public class PlayerTurn:State {
                 // Damage the enemy
                 isDead = battleSystem.enemy.TakeDamage(calcDamage);
 
-                battleSystem.dialogueText.text = "The " + battleSystem.enemy.unitName + " took " + firstMixDamage + " Earth damage and " + secondMixDamage + " Fire Damage"; ;
+                battleSystem.dialogueText.text = "The " + battleSystem.enemy.unitName + " took " + firstMixDamage + " Earth damage and " + secondMixDamage + " Fire Damage";
                 battleSystem.enemyHUD.setHP(battleSystem.enemy.currentHP, battleSystem.enemy);
                 yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
 
@@ -618,7 +616,7 @@ public class PlayerTurn:State {
                 // Damage the enemy
                 isDead = battleSystem.enemy.TakeDamage(calcDamage);
 
-                battleSystem.dialogueText.text = "The " + battleSystem.enemy.unitName + " took " + firstMixDamage + " Water damage and " + secondMixDamage + " Earth Damage"; ;
+                battleSystem.dialogueText.text = "The " + battleSystem.enemy.unitName + " took " + firstMixDamage + " Water damage and " + secondMixDamage + " Earth Damage";
                 battleSystem.enemyHUD.setHP(battleSystem.enemy.currentHP, battleSystem.enemy);
                 yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
 
@@ -738,7 +736,7 @@ public class PlayerTurn:State {
                 // Damage the enemy
                 isDead = battleSystem.enemy.TakeDamage(calcDamage);
 
-                battleSystem.dialogueText.text = "The " + battleSystem.enemy.unitName + " took " + firstMixDamage + " Air damage and " + secondMixDamage + " Water Damage"; ;
+                battleSystem.dialogueText.text = "The " + battleSystem.enemy.unitName + " took " + firstMixDamage + " Air damage and " + secondMixDamage + " Water Damage";
                 battleSystem.enemyHUD.setHP(battleSystem.enemy.currentHP, battleSystem.enemy);
                 yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
 
@@ -796,7 +794,7 @@ public class PlayerTurn:State {
                 // Damage the enemy
                 isDead = battleSystem.enemy.TakeDamage(calcDamage);
 
-                battleSystem.dialogueText.text = "The " + battleSystem.enemy.unitName + " took " + firstMixDamage + " water damage and " + secondMixDamage + " Fire Damage"; ;
+                battleSystem.dialogueText.text = "The " + battleSystem.enemy.unitName + " took " + firstMixDamage + " water damage and " + secondMixDamage + " Fire Damage";
                 battleSystem.enemyHUD.setHP(battleSystem.enemy.currentHP, battleSystem.enemy);
                 yield return battleSystem.WaitForPlayerClick(KeyCode.Mouse0);
 

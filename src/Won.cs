@@ -9,7 +9,7 @@ class Won : State
 
     public override IEnumerator Start()
     {
-        battleSystem.DisplayDialogue($"You are victorious!");
+        battleSystem.DisplayDialogue("You are victorious!");
         battleSystem.UIChange(3);
         battleSystem.rewardsText.gameObject.SetActive(true);
         // The text always says 5 resources, whatever EarnResources grants.
